@@ -3,6 +3,7 @@ using System.Linq;
 using System.ServiceModel.Dispatcher;
 using System.ServiceModel.Channels;
 using System.ServiceModel;
+using System.Runtime.Serialization;
 using Galviro.Logging.Facade.Context;
 
 namespace Galviro.Logging.Facade.Behaviors
@@ -14,6 +15,9 @@ namespace Galviro.Logging.Facade.Behaviors
 	/// </summary>
 	public class CallContextInspector : IClientMessageInspector, IDispatchMessageInspector
 	{
+		// An explicit serializer lets a null value through as an empty header on Mono as well.
+		private static readonly XmlObjectSerializer StringSerializer = new DataContractSerializer(typeof(string));
+
 		#region IClientMessageInspector Members
 
 		/// <summary>
@@ -52,33 +56,33 @@ namespace Galviro.Logging.Facade.Behaviors
 			if (request.Headers.FindHeader("ClientIdentity", "galviro.se/logging/v1") == -1)
 			{
 				request.Headers.Add(
-					MessageHeader.CreateHeader("ClientIdentity", "galviro.se/logging/v1", GetClientIdentityBeforeSend()));
+					MessageHeader.CreateHeader("ClientIdentity", "galviro.se/logging/v1", GetClientIdentityBeforeSend(), StringSerializer));
 			}
 			if (request.Headers.FindHeader("OriginalCaller", "galviro.se/logging/v1") == -1)
 			{
 				request.Headers.Add(
-					MessageHeader.CreateHeader("OriginalCaller", "galviro.se/logging/v1", GetOriginalCallerBeforeSend()));
+					MessageHeader.CreateHeader("OriginalCaller", "galviro.se/logging/v1", GetOriginalCallerBeforeSend(), StringSerializer));
 			}
 			if (request.Headers.FindHeader("TraceSessionId", "galviro.se/logging/v1") == -1)
 			{
 				request.Headers.Add(
-					MessageHeader.CreateHeader("TraceSessionId", "galviro.se/logging/v1", GetTraceSessionIdBeforeSend()));
+					MessageHeader.CreateHeader("TraceSessionId", "galviro.se/logging/v1", GetTraceSessionIdBeforeSend(), StringSerializer));
 			}
 			if (request.Headers.FindHeader("ExtRefId", "galviro.se/logging/v1") == -1)
 			{
 				request.Headers.Add(
-					MessageHeader.CreateHeader("ExtRefId", "galviro.se/logging/v1", GetExtRefIdBeforeSend()));
+					MessageHeader.CreateHeader("ExtRefId", "galviro.se/logging/v1", GetExtRefIdBeforeSend(), StringSerializer));
 			}
 
 			if (request.Headers.FindHeader("ClientVersion", "galviro.se/logging/v1") == -1)
 			{
 				request.Headers.Add(
-					MessageHeader.CreateHeader("ClientVersion", "galviro.se/logging/v1", GetClientVersionBeforeSend()));
+					MessageHeader.CreateHeader("ClientVersion", "galviro.se/logging/v1", GetClientVersionBeforeSend(), StringSerializer));
 			}
 			if (request.Headers.FindHeader("ClientInfo", "galviro.se/logging/v1") == -1)
 			{
 				request.Headers.Add(
-					MessageHeader.CreateHeader("ClientInfo", "galviro.se/logging/v1", GetClientInfoBeforeSend()));
+					MessageHeader.CreateHeader("ClientInfo", "galviro.se/logging/v1", GetClientInfoBeforeSend(), StringSerializer));
 			}
 
 			// There is no correlation state, and AfterReceiveReply does nothing with the reply.
