@@ -37,9 +37,13 @@ namespace Microsoft.SharePoint.Utilities
 
     public static class SPUtility
     {
+        /// <summary>
+        /// Ends the request with a redirect, without aborting the thread of the page that asks for it.
+        /// </summary>
         public static bool Redirect(string url, SPRedirectFlags flags, HttpContext context)
         {
-            context.Response.Redirect(url);
+            context.Response.Redirect(url, false);
+            context.ApplicationInstance.CompleteRequest();
             return true;
         }
     }

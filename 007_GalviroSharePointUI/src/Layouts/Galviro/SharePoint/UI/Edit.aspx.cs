@@ -52,7 +52,7 @@ namespace Galviro.SharePoint.UI.Layouts.Galviro.SharePoint.UI
                         if(ddlTarget.SelectedValue.StartsWith("http"))
                         {
                             ExecutingEnvironment.Current.SetCurrentUrl(ddlTarget.SelectedValue);
-                            tbSetValue.Text = ConfigManager.GetValue(tbKey.Text, Level.Web);
+                            tbSetValue.Text = ConfigManager.GetValue(tbKey.Text, Level.WebApp);
                         }
                         else
                         {
@@ -77,7 +77,7 @@ namespace Galviro.SharePoint.UI.Layouts.Galviro.SharePoint.UI
                 if(ddlTarget.SelectedValue.StartsWith("http"))
                 {
                     ExecutingEnvironment.Current.SetCurrentUrl(ddlTarget.SelectedValue);
-                    lvl = Level.Web;
+                    lvl = Level.WebApp;
                 }
 
                 ConfigManager.DeleteItem(tbKey.Text, lvl);
@@ -99,7 +99,7 @@ namespace Galviro.SharePoint.UI.Layouts.Galviro.SharePoint.UI
                 if(ddlTarget.SelectedValue.StartsWith("http"))
                 {
                     ExecutingEnvironment.Current.SetCurrentUrl(ddlTarget.SelectedValue);
-                    lvl = Level.Web;
+                    lvl = Level.WebApp;
                 }
 
                 ConfigManager.SetValue(tbKey.Text, tbSetValue.Text, lvl);
