@@ -1,7 +1,6 @@
 using System;
 using System.Collections.ObjectModel;
 using System.Collections.Generic;
-using Tormeto.SP.UI.Analys.Data.AnalyseService;
 using Tormeto.SP.UI.Analys.Data.Mapping;
 using Tormeto.SP.UI.Analys.ViewModel;
 using System.Linq;

@@ -2,47 +2,6 @@ namespace Tormeto.SP.UI.Analys.Data.AnalyseService {
     using System;
     
     
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
-    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
-    [System.ServiceModel.ServiceContractAttribute(ConfigurationName="ClientAnalysService")]
-    public interface ClientAnalysService {
-        
-        [System.ServiceModel.OperationContractAttribute(AsyncPattern=true, Action="http://tempuri.org/ClientAnalysService/ExecuteQuery", ReplyAction="http://tempuri.org/ClientAnalysService/ExecuteQueryResponse")]
-        System.IAsyncResult BeginExecuteQuery(Query query, System.AsyncCallback callback, object asyncState);
-        
-        QueryResult EndExecuteQuery(System.IAsyncResult result);
-        
-        [System.ServiceModel.OperationContractAttribute(AsyncPattern=true, Action="http://tempuri.org/ClientAnalysService/GetEntities", ReplyAction="http://tempuri.org/ClientAnalysService/GetEntitiesResponse")]
-        System.IAsyncResult BeginGetEntities(System.AsyncCallback callback, object asyncState);
-        
-        System.Collections.ObjectModel.ObservableCollection<Entity> EndGetEntities(System.IAsyncResult result);
-        
-        [System.ServiceModel.OperationContractAttribute(AsyncPattern=true, Action="http://tempuri.org/ClientAnalysService/GetLookupInformation", ReplyAction="http://tempuri.org/ClientAnalysService/GetLookupInformationResponse")]
-        System.IAsyncResult BeginGetLookupInformation(System.AsyncCallback callback, object asyncState);
-        
-        System.Collections.ObjectModel.ObservableCollection<LookupField> EndGetLookupInformation(System.IAsyncResult result);
-        
-        [System.ServiceModel.OperationContractAttribute(AsyncPattern=true, Action="http://tempuri.org/ClientAnalysService/GetPersonalQueries", ReplyAction="http://tempuri.org/ClientAnalysService/GetPersonalQueriesResponse")]
-        System.IAsyncResult BeginGetPersonalQueries(System.AsyncCallback callback, object asyncState);
-        
-        System.Collections.ObjectModel.ObservableCollection<Query> EndGetPersonalQueries(System.IAsyncResult result);
-        
-        [System.ServiceModel.OperationContractAttribute(AsyncPattern=true, Action="http://tempuri.org/ClientAnalysService/SavePersonalQuery", ReplyAction="http://tempuri.org/ClientAnalysService/SavePersonalQueryResponse")]
-        System.IAsyncResult BeginSavePersonalQuery(Query query, System.AsyncCallback callback, object asyncState);
-        
-        void EndSavePersonalQuery(System.IAsyncResult result);
-        
-        [System.ServiceModel.OperationContractAttribute(AsyncPattern=true, Action="http://tempuri.org/ClientAnalysService/SaveGlobalQuery", ReplyAction="http://tempuri.org/ClientAnalysService/SaveGlobalQueryResponse")]
-        System.IAsyncResult BeginSaveGlobalQuery(Query query, System.AsyncCallback callback, object asyncState);
-        
-        void EndSaveGlobalQuery(System.IAsyncResult result);
-        
-        [System.ServiceModel.OperationContractAttribute(AsyncPattern=true, Action="http://tempuri.org/ClientAnalysService/DeleteQuery", ReplyAction="http://tempuri.org/ClientAnalysService/DeleteQueryResponse")]
-        System.IAsyncResult BeginDeleteQuery(int queryId, System.AsyncCallback callback, object asyncState);
-        
-        void EndDeleteQuery(System.IAsyncResult result);
-    }
-    
     [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
     public class ClientAnalysServiceClient : System.ServiceModel.ClientBase<ClientAnalysService>, ClientAnalysService {

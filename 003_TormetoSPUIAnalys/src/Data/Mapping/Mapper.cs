@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Tormeto.SP.UI.Analys.ViewModel;
 using System.Linq;
+using Telerik.Windows.Data;
 
 namespace Tormeto.SP.UI.Analys.Data.Mapping
 {
