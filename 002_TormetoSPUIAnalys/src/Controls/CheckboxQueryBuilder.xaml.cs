@@ -180,6 +180,48 @@ namespace Tormeto.SP.UI.Analys.Controls
             RadWindow.Prompt(dp);
         }
 
+        /// <summary>
+        /// The Closed handler of the save prompts. With OK the query takes the typed name; a
+        /// SavePrompt says which saved query it replaces and whether it is shared, and a prompt
+        /// without one (Save as for a user who is not an administrator) saves a new personal query.
+        /// </summary>
+        internal void OnSavePromptClosed(object sender, WindowClosedEventArgs e)
+        {
+            if (e.DialogResult != true)
+                return;
+
+            Query query = viewModel.Query;
+            query.Name = e.PromptResult;
+
+            // The prompt window holds a RadPrompt, whose content is what the dialog was given.
+            RadPrompt prompt = ((RadWindow)sender).Content as RadPrompt;
+            SavePrompt savePrompt = prompt != null ? prompt.Content as SavePrompt : null;
+
+            Action<string> onSaved = result =>
+                                         {
+                                             LoadQueries();
+                                             RadWindow.Alert(result);
+                                         };
+            Action<Exception> onError = ex =>
+                                            {
+                                                ErrorHandler.Instance.HandleError(ex);
+                                            };
+
+            if (savePrompt == null)
+            {
+                query.ID = 0;
+                AnalyseServiceWrapper.Instance.SavePersonalQuery(query, onSaved, onError);
+                return;
+            }
+
+            // A QueryID of 0 (Save as) makes the service store a new query.
+            query.ID = savePrompt.QueryID;
+            if (savePrompt.cbIsGlobal.IsChecked == true)
+                AnalyseServiceWrapper.Instance.SaveGlobalQuery(query, onSaved, onError);
+            else
+                AnalyseServiceWrapper.Instance.SavePersonalQuery(query, onSaved, onError);
+        }
+
         private void GoButton_Click(object sender, RoutedEventArgs e)
         {
             Query query = viewModel.Query;

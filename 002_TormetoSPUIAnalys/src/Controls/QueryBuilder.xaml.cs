@@ -191,6 +191,14 @@ namespace Tormeto.SP.UI.Analys.Controls
         }
 
 
+        /// <summary>
+        /// The wrapped query builder saves the query that it holds.
+        /// </summary>
+        private void OnSavePromptClosed(object sender, WindowClosedEventArgs e)
+        {
+            Query.OnSavePromptClosed(sender, e);
+        }
+
         #endregion
 
         private void ResetQuery()
