@@ -102,83 +102,50 @@ namespace Tormeto.SP.UI.Analys.Data.AnalyseService
         [DataMember] public string Value { get; set; }
     }
 
-    public class ExecuteQueryCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs
+    /// <summary>
+    /// The completed-event args of an operation with a result: Result throws the call's error.
+    /// </summary>
+    public class ResultCompletedEventArgs<T> : System.ComponentModel.AsyncCompletedEventArgs
     {
         private readonly object[] results;
 
+        public ResultCompletedEventArgs(object[] results, Exception exception, bool cancelled, object userState)
+            : base(exception, cancelled, userState)
+        {
+            this.results = results;
+        }
+
+        public T Result
+        {
+            get
+            {
+                base.RaiseExceptionIfNecessary();
+                return (T)this.results[0];
+            }
+        }
+    }
+
+    public class ExecuteQueryCompletedEventArgs : ResultCompletedEventArgs<QueryResult>
+    {
         public ExecuteQueryCompletedEventArgs(object[] results, Exception exception, bool cancelled, object userState)
-            : base(exception, cancelled, userState)
-        {
-            this.results = results;
-        }
-
-        public QueryResult Result
-        {
-            get
-            {
-                base.RaiseExceptionIfNecessary();
-                return (QueryResult)this.results[0];
-            }
-        }
+            : base(results, exception, cancelled, userState) { }
     }
 
-    public class GetEntitiesCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs
+    public class GetEntitiesCompletedEventArgs : ResultCompletedEventArgs<ObservableCollection<Entity>>
     {
-        private readonly object[] results;
-
         public GetEntitiesCompletedEventArgs(object[] results, Exception exception, bool cancelled, object userState)
-            : base(exception, cancelled, userState)
-        {
-            this.results = results;
-        }
-
-        public ObservableCollection<Entity> Result
-        {
-            get
-            {
-                base.RaiseExceptionIfNecessary();
-                return (ObservableCollection<Entity>)this.results[0];
-            }
-        }
+            : base(results, exception, cancelled, userState) { }
     }
 
-    public class GetLookupInformationCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs
+    public class GetLookupInformationCompletedEventArgs : ResultCompletedEventArgs<ObservableCollection<LookupField>>
     {
-        private readonly object[] results;
-
         public GetLookupInformationCompletedEventArgs(object[] results, Exception exception, bool cancelled, object userState)
-            : base(exception, cancelled, userState)
-        {
-            this.results = results;
-        }
-
-        public ObservableCollection<LookupField> Result
-        {
-            get
-            {
-                base.RaiseExceptionIfNecessary();
-                return (ObservableCollection<LookupField>)this.results[0];
-            }
-        }
+            : base(results, exception, cancelled, userState) { }
     }
 
-    public class GetPersonalQueriesCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs
+    public class GetPersonalQueriesCompletedEventArgs : ResultCompletedEventArgs<ObservableCollection<Query>>
     {
-        private readonly object[] results;
-
         public GetPersonalQueriesCompletedEventArgs(object[] results, Exception exception, bool cancelled, object userState)
-            : base(exception, cancelled, userState)
-        {
-            this.results = results;
-        }
-
-        public ObservableCollection<Query> Result
-        {
-            get
-            {
-                base.RaiseExceptionIfNecessary();
-                return (ObservableCollection<Query>)this.results[0];
-            }
-        }
+            : base(results, exception, cancelled, userState) { }
     }
 }
