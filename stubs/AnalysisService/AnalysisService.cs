@@ -45,10 +45,14 @@ namespace AnalysisService
     {
         private readonly XElement data;
         private readonly Dictionary<int, Query> savedQueries = new Dictionary<int, Query>();
+        private readonly Dictionary<Tuple<string, Guid>, string> lookupTexts;
 
         public ClientAnalysService(string dataFile)
         {
             data = XDocument.Load(dataFile).Root;
+            // A lookup value's text by its field and ID, read once for the filters of every query.
+            lookupTexts = GetLookupInformation().SelectMany(l => l.Values.Select(v => new { l.FieldName, v.ID, v.Value }))
+                .ToDictionary(v => Tuple.Create(v.FieldName, v.ID), v => v.Value);
         }
 
         /// <summary>
@@ -136,8 +140,9 @@ namespace AnalysisService
             object wanted = filter.Value;
             if (!string.IsNullOrEmpty(filter.Field.LookupColumn) && wanted is Guid)
             {
-                wanted = GetLookupInformation().Where(l => l.FieldName == filter.Field.LookupColumn)
-                    .SelectMany(l => l.Values).Where(v => v.ID == (Guid)wanted).Select(v => v.Value).FirstOrDefault();
+                string text;
+                lookupTexts.TryGetValue(Tuple.Create(filter.Field.LookupColumn, (Guid)wanted), out text);
+                wanted = text;
             }
             object actual;
             row.TryGetValue(filter.Field.InternalName, out actual);
