@@ -57,7 +57,8 @@ namespace Microsoft.Practices.SharePoint.Common.Configuration
         /// </summary>
         public IPropertyBag GetPropertyBag(ConfigLevel level)
         {
-            SPWeb currentWeb = web ?? (SPContext.Current == null ? null : SPContext.Current.Web);
+            SPContext context = web == null ? SPContext.Current : null;
+            SPWeb currentWeb = web ?? (context == null ? null : context.Web);
             if (level == ConfigLevel.CurrentSPWeb)
             {
                 if (currentWeb == null)
