@@ -53,6 +53,13 @@ namespace Galviro.SharePoint.UI.Tests
             Assert.Contains("value=\"" + _key + "\"", edit);
             Assert.Matches(">\\s*a &amp; b</textarea>", edit);
 
+            // Opened as a web application's value, then saved and deleted at Farm on the administration web application.
+            config = _host.Post(_host.AdminUrl, editLink, "btnSave", new NameValueCollection { { "ddlTarget", "Farm" }, { "tbKey", _key }, { "tbSetValue", "a & b" } });
+            Assert.True(Lists(config, "Farm", _key, "a & b"), config);
+            config = _host.Post(_host.AdminUrl, editLink, "btnDelete", new NameValueCollection { { "ddlTarget", "Farm" }, { "tbKey", _key } });
+            Assert.False(Lists(config, "Farm", _key, "a & b"), config);
+            Assert.True(Lists(config, _host.ContentUrl, _key, "a & b"), config);
+
             config = _host.Post(_host.ContentUrl, editLink, "btnDelete", new NameValueCollection { { "ddlTarget", _host.ContentUrl }, { "tbKey", _key } });
             Assert.DoesNotContain(_key, config);
         }

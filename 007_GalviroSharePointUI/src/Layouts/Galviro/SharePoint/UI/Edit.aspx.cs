@@ -79,6 +79,8 @@ namespace Galviro.SharePoint.UI.Layouts.Galviro.SharePoint.UI
                     ExecutingEnvironment.Current.SetCurrentUrl(ddlTarget.SelectedValue);
                     lvl = Level.WebApp;
                 }
+                else
+                    ExecutingEnvironment.Current.Destroy();
 
                 ConfigManager.DeleteItem(tbKey.Text, lvl);
 
@@ -101,6 +103,8 @@ namespace Galviro.SharePoint.UI.Layouts.Galviro.SharePoint.UI
                     ExecutingEnvironment.Current.SetCurrentUrl(ddlTarget.SelectedValue);
                     lvl = Level.WebApp;
                 }
+                else
+                    ExecutingEnvironment.Current.Destroy();
 
                 ConfigManager.SetValue(tbKey.Text, tbSetValue.Text, lvl);
 
