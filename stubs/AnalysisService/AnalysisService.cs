@@ -102,7 +102,8 @@ namespace AnalysisService
 
         /// <summary>
         /// The rows of the query's primary entity that its filters let through (the top-level
-        /// parts all must match), each with the values of the query's ticked fields.
+        /// parts all must match), each with the values of the query's ticked fields, those of the
+        /// ticked related entities taken from the related row that the row names.
         /// </summary>
         public QueryResult ExecuteQuery(Query query)
         {
@@ -110,10 +111,20 @@ namespace AnalysisService
             if (primary == null)
                 return new QueryResult { HasError = true, ErrorMessage = "Frågan har ingen primär entitet." };
 
-            XElement entity = data.Elements("entity").Single(e => (string)e.Attribute("name") == primary.Name);
-            var types = entity.Elements("field").ToDictionary(f => (string)f.Attribute("internalName"), f => Type.GetType((string)f.Attribute("dataType")));
-            var rows = entity.Elements("row").Select(row => row.Attributes().ToDictionary(
-                a => a.Name.LocalName, a => Convert.ChangeType(a.Value, types[a.Name.LocalName], CultureInfo.InvariantCulture)));
+            XElement entity = EntityData(primary.Name);
+            var related = query.Entities.Where(e => e.IsChecked && !e.IsPrimary).Select(e => EntityData(e.Name)).ToList();
+            var rows = entity.Elements("row").Select(row =>
+            {
+                var values = Values(entity, row);
+                // A row names the row of a related entity that it belongs to: the entity's name, the row's id.
+                foreach (XElement other in related)
+                {
+                    string id = (string)row.Attribute((string)other.Attribute("name"));
+                    foreach (var value in Values(other, other.Elements("row").FirstOrDefault(r => id != null && (string)r.Attribute("id") == id)))
+                        values[value.Key] = value.Value;
+                }
+                return values;
+            });
 
             var result = new QueryResult { Data = new ObservableCollection<Dictionary<string, object>>() };
             foreach (var row in rows.Where(row => (query.Filters ?? new ObservableCollection<IFilterPart>()).All(part => Matches(part, row))))
@@ -128,6 +139,21 @@ namespace AnalysisService
                 result.Data.Add(values);
             }
             return result;
+        }
+
+        private XElement EntityData(string name)
+        {
+            return data.Elements("entity").Single(e => (string)e.Attribute("name") == name);
+        }
+
+        /// <summary>
+        /// The row's field values, typed as the entity's fields; none for no row.
+        /// </summary>
+        private static Dictionary<string, object> Values(XElement entity, XElement row)
+        {
+            var types = entity.Elements("field").ToDictionary(f => (string)f.Attribute("internalName"), f => Type.GetType((string)f.Attribute("dataType")));
+            return (row == null ? Enumerable.Empty<XAttribute>() : row.Attributes()).Where(a => types.ContainsKey(a.Name.LocalName)).ToDictionary(
+                a => a.Name.LocalName, a => Convert.ChangeType(a.Value, types[a.Name.LocalName], CultureInfo.InvariantCulture));
         }
 
         private bool Matches(IFilterPart part, Dictionary<string, object> row)

@@ -92,6 +92,9 @@ namespace Tormeto.SP.UI.Analys.Tests
             Field budget = query.Entities[0].Fields.Single(f => f.InternalName == "Budget");
             Field status = query.Entities[0].Fields.Single(f => f.InternalName == "Status");
             Field name = query.Entities[0].Fields.Single(f => f.InternalName == "ProjectName");
+            Entity customer = query.Entities.Single(e => e.Name == "Kund");
+            customer.Checked = true;
+            customer.Fields.Single(f => f.InternalName == "City").Checked = true;
             query.Filters = new List<IFilterPart>
             {
                 new FilterGroup
@@ -110,7 +113,8 @@ namespace Tormeto.SP.UI.Analys.Tests
 
             Assert.Equal(new[] { "Alfa", "Beta" }, result.Data.Select(row => row["ProjectName"]));
             Assert.Equal(new object[] { 120000.0, 45000.0 }, result.Data.Select(row => row["Budget"]));
-            Assert.All(result.Data, row => Assert.Equal(2, row.Count));
+            Assert.Equal(new object[] { "Umeå", "Malmö" }, result.Data.Select(row => row["City"]));
+            Assert.All(result.Data, row => Assert.Equal(3, row.Count));
         }
 
         [Fact]
