@@ -192,6 +192,7 @@ namespace Tormeto.SP.UI.Analys.Controls
 
             Query query = viewModel.Query;
             query.Name = e.PromptResult;
+            query.Filters = FilterContainer.GetCurrentFilters();
 
             // The prompt window holds a RadPrompt, whose content is what the dialog was given.
             RadPrompt prompt = ((RadWindow)sender).Content as RadPrompt;
@@ -225,7 +226,7 @@ namespace Tormeto.SP.UI.Analys.Controls
         private void GoButton_Click(object sender, RoutedEventArgs e)
         {
             Query query = viewModel.Query;
-            // Filters are read from the filter panel only when the query is run, so edits made in
+            // Filters are read from the filter panel when the query is run or saved, so edits made in
             // the panel are not in viewModel.Query until then.
             query.Filters = FilterContainer.GetCurrentFilters();
             

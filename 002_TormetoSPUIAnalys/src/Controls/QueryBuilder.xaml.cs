@@ -89,6 +89,9 @@ namespace Tormeto.SP.UI.Analys.Controls
                 this.checkBoxQueryBuilderViewModel.SavedQueries.Add(new Query() { ID = 0, Name = PersonalQueriesHeading, 
                     Entities = this.checkBoxQueryBuilderViewModel.Query.Entities, Filters = new List<IFilterPart>() });
                 result.Where(q => q.IsPersonal).ToList().ForEach(q => this.checkBoxQueryBuilderViewModel.SavedQueries.Add(q));
+                // The filled list is handed to the combo box, as CheckboxQueryBuilder.LoadQueries does.
+                Query.SavedQueryChoice.ItemsSource = null;
+                Query.SavedQueryChoice.ItemsSource = this.checkBoxQueryBuilderViewModel.SavedQueries;
 
             }, (ex) =>
             {

@@ -45,6 +45,7 @@ namespace Tormeto.SP.UI.Analys.Data.Model
                 case "GridViewFilterEndsWith": return "Slutar med";
                 case "GridViewFilterStartsWith": return "Börjar med";
                 case "GridViewFilterIsEqualTo": return "Är lika med";
+                case "GridViewFilterIsNotEqualTo": return "Är inte lika med";
                 case "GridViewFilterIsGreaterThan": return "Är större än";
                 case "GridViewFilterIsGreaterThanOrEqualTo": return "Är större än eller lika med";
                 case "GridViewFilterIsLessThan": return "Är mindre än";
