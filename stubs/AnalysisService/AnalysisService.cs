@@ -46,6 +46,7 @@ namespace AnalysisService
         private readonly XElement data;
         private readonly Dictionary<int, Query> savedQueries = new Dictionary<int, Query>();
         private readonly Dictionary<Tuple<string, Guid>, string> lookupTexts;
+        private readonly Dictionary<string, Dictionary<string, Type>> fieldTypes;
 
         public ClientAnalysService(string dataFile)
         {
@@ -53,6 +54,9 @@ namespace AnalysisService
             // A lookup value's text by its field and ID, read once for the filters of every query.
             lookupTexts = GetLookupInformation().SelectMany(l => l.Values.Select(v => new { l.FieldName, v.ID, v.Value }))
                 .ToDictionary(v => Tuple.Create(v.FieldName, v.ID), v => v.Value);
+            // Each entity's field types by internal name, read once for the rows of every query.
+            fieldTypes = data.Elements("entity").ToDictionary(e => (string)e.Attribute("name"), e => e.Elements("field")
+                .ToDictionary(f => (string)f.Attribute("internalName"), f => Type.GetType((string)f.Attribute("dataType"))));
         }
 
         /// <summary>
@@ -149,9 +153,9 @@ namespace AnalysisService
         /// <summary>
         /// The row's field values, typed as the entity's fields; none for no row.
         /// </summary>
-        private static Dictionary<string, object> Values(XElement entity, XElement row)
+        private Dictionary<string, object> Values(XElement entity, XElement row)
         {
-            var types = entity.Elements("field").ToDictionary(f => (string)f.Attribute("internalName"), f => Type.GetType((string)f.Attribute("dataType")));
+            var types = fieldTypes[(string)entity.Attribute("name")];
             return (row == null ? Enumerable.Empty<XAttribute>() : row.Attributes()).Where(a => types.ContainsKey(a.Name.LocalName)).ToDictionary(
                 a => a.Name.LocalName, a => Convert.ChangeType(a.Value, types[a.Name.LocalName], CultureInfo.InvariantCulture));
         }
