@@ -128,6 +128,7 @@ namespace Tormeto.SP.UI.Analys.Controls
             // model is in place.
             GetEntities(() => { LoadQueries(); });
 
+            FilterContainer.Reset();
             ErrorHandler.Instance.ClearError();
             // A null query tells listeners that there is no result to show after a reset.
             FilterReady(this, new GenericEventArgs<Query>(null));
