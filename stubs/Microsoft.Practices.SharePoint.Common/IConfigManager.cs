@@ -1,15 +1,17 @@
 // Stand-in for the patterns & practices configuration manager: values live in the property bag
-// of the current web or of its web application.
+// of the current web, of its web application or of the farm.
 using System;
 using System.Collections;
 using Microsoft.SharePoint;
+using Microsoft.SharePoint.Administration;
 
 namespace Microsoft.Practices.SharePoint.Common.Configuration
 {
     public enum ConfigLevel
     {
         CurrentSPWeb,
-        CurrentSPWebApplication
+        CurrentSPWebApplication,
+        CurrentSPFarm
     }
 
     public interface IConfigManager
@@ -53,10 +55,13 @@ namespace Microsoft.Practices.SharePoint.Common.Configuration
 
         /// <summary>
         /// The web is the one set, else the one of the current request; the web application is the
-        /// locator's site's, else the web's.
+        /// locator's site's, else the web's; the farm is the local farm.
         /// </summary>
         public IPropertyBag GetPropertyBag(ConfigLevel level)
         {
+            if (level == ConfigLevel.CurrentSPFarm)
+                return new PropertyBag(SPFarm.Local.Properties);
+
             SPContext context = web == null ? SPContext.Current : null;
             SPWeb currentWeb = web ?? (context == null ? null : context.Web);
             if (level == ConfigLevel.CurrentSPWeb)

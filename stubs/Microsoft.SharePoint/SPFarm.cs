@@ -23,9 +23,10 @@ namespace Microsoft.SharePoint.Administration
                 .Select(element => new SPWebApplication(this, new Uri((string)element.Attribute("url")), (bool)element.Attribute("administration")))
                 .ToList();
             Services = new SPServiceCollection(new SPWebService(this));
+            Properties = Hashtable.Synchronized(new Hashtable());
         }
 
-        internal static SPFarm Local
+        public static SPFarm Local
         {
             get
             {
@@ -39,6 +40,8 @@ namespace Microsoft.SharePoint.Administration
         internal List<SPWebApplication> WebApplications { get; private set; }
 
         public SPServiceCollection Services { get; private set; }
+
+        public Hashtable Properties { get; private set; }
     }
 
     public class SPServiceCollection

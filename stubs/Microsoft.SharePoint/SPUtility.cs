@@ -16,14 +16,6 @@ namespace Microsoft.SharePoint.Utilities
             return Uri.EscapeDataString(value);
         }
 
-        /// <summary>
-        /// Escapes spaces and non-ASCII characters, leaving the characters that give a URL its form.
-        /// </summary>
-        public static string UrlEncodeAsUrl(string value)
-        {
-            return Uri.EscapeUriString(value);
-        }
-
         public static string UrlDecodeAsUrl(string value)
         {
             return Uri.UnescapeDataString(value);

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Web;
+using System.Xml.Linq;
 using Galviro.SharePoint.Core;
 using Galviro.SharePoint.Core.Configuration;
 using Microsoft.SharePoint.Administration;
@@ -14,6 +15,8 @@ namespace Galviro.SharePoint.Core.Tests
     public class ConfigManagerTests : IDisposable
     {
         private readonly string _url = Url(SPWebService.ContentService.WebApplications.First());
+        private readonly string _adminUrl = (string)XDocument.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "farm.xml"))
+            .Root.Elements("webApplication").Single(w => (bool)w.Attribute("administration")).Attribute("url");
         private readonly string _key = "Test." + Guid.NewGuid().ToString("N");
 
         public ConfigManagerTests()
@@ -56,6 +59,19 @@ namespace Galviro.SharePoint.Core.Tests
         }
 
         [Fact]
+        public void ALaterRequestSeesItsOwnWebApplicationAndTheSameFarmValues()
+        {
+            ConfigManager.SetValue(_key, "farm value", Level.Farm);
+            ConfigManager.SetValue(_key, "web application value", Level.WebApp);
+
+            // The next request comes in on the administration web application.
+            HttpContext.Current = new HttpContext(new HttpRequest("", _adminUrl, ""), new HttpResponse(TextWriter.Null));
+
+            Assert.Null(ConfigManager.GetValue(_key, Level.WebApp));
+            Assert.Equal("farm value", ConfigManager.GetValue(_key, Level.Farm));
+        }
+
+        [Fact]
         public void EnsureConfigurationOverwritesOnlyWhereAlwaysUpdateIsSet()
         {
             ConfigManager.SetValue(_key + ".Always", "old", Level.Farm);
@@ -65,7 +81,7 @@ namespace Galviro.SharePoint.Core.Tests
                 "<Configuration>" +
                 "<Config Key='" + _key + ".Always' AlwaysUpdate='true' ScopeTo='Farm'>new</Config>" +
                 "<Config Key='" + _key + ".Once' AlwaysUpdate='false' ScopeTo='Farm'>new</Config>" +
-                "<Config Key='" + _key + ".App' AlwaysUpdate='false' ScopeTo='http://any'><![CDATA[<b>x</b>]]></Config>" +
+                "<Config Key='" + _key + ".App' AlwaysUpdate='false' ScopeTo='" + _adminUrl + "'><![CDATA[<b>x</b>]]></Config>" +
                 "</Configuration>");
             try
             {
@@ -78,8 +94,14 @@ namespace Galviro.SharePoint.Core.Tests
 
             Assert.Equal("new", ConfigManager.GetValue(_key + ".Always", Level.Farm));
             Assert.Equal("old", ConfigManager.GetValue(_key + ".Once", Level.Farm));
-            Assert.Equal("<b>x</b>", ConfigManager.GetValue(_key + ".App", Level.WebApp));
+            Assert.True(SPWebService.ContentService.RemoteAdministratorAccessDenied);
             Assert.Null(ConfigManager.GetValue(_key + ".App", Level.Farm));
+
+            // The value is written to the web application that ScopeTo names, not the request's.
+            ExecutingEnvironment.Current.Destroy();
+            Assert.Null(ConfigManager.GetValue(_key + ".App", Level.WebApp));
+            ExecutingEnvironment.Current.SetCurrentUrl(_adminUrl);
+            Assert.Equal("<b>x</b>", ConfigManager.GetValue(_key + ".App", Level.WebApp));
         }
     }
 }

@@ -13,7 +13,7 @@ namespace Galviro.SharePoint.Core.Tests
     {
         private const string FeatureWebConfig =
             "<configuration>" +
-            "<appSettings><add key='A' value='1' /></appSettings>" +
+            "<appSettings><clear /><add key='A' value='1' /></appSettings>" +
             "<system.web><customErrors mode='Off'><error statusCode='404' redirect='/404.aspx' /></customErrors></system.web>" +
             "<runtime><gcServer enabled='true' />" +
             "<assemblyBinding xmlns='urn:binding'><dependentAssembly><assemblyIdentity name='X' /></dependentAssembly></assemblyBinding>" +
@@ -45,6 +45,7 @@ namespace Galviro.SharePoint.Core.Tests
             Assert.Contains(modifications, m => m.Type == ModificationType.EnsureAttribute && m.Name == "mode" && m.Value == "Off" && m.Path == "configuration/system.web/customErrors");
             Assert.Contains(modifications, m => m.Type == ModificationType.EnsureChildNode && m.Name == "add[@key='A']" && m.Path == "configuration/appSettings"
                 && m.Value == "<add key=\"A\" value=\"1\" />");
+            Assert.Contains(modifications, m => m.Type == ModificationType.EnsureChildNode && m.Name == "clear" && m.Path == "configuration/appSettings");
             Assert.Contains(modifications, m => m.Type == ModificationType.EnsureChildNode
                 && m.Path == "configuration/runtime/*[namespace-uri()='urn:binding' and local-name()='assemblyBinding']"
                 && m.Value == "<dependentAssembly><assemblyIdentity name=\"X\" /></dependentAssembly>");

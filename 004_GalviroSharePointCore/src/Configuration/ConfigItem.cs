@@ -12,9 +12,7 @@ namespace Galviro.SharePoint.Core.Configuration
         {
             get
             {
-                // Category and Key go through different SPEncode methods, so they are escaped
-                // differently.
-                return "Edit.aspx?" + "Category=" + SPEncode.UrlEncode(Category) + "&Key=" + SPEncode.UrlEncodeAsUrl(Key);
+                return "Edit.aspx?" + "Category=" + SPEncode.UrlEncode(Category) + "&Key=" + SPEncode.UrlEncode(Key);
             }
         }
 

@@ -19,51 +19,64 @@ namespace Galviro.SharePoint.Core.Configuration
 
         public static void EnsureConfiguration(string pathToConfigFile)
         {
-            if (SPWebService.ContentService.RemoteAdministratorAccessDenied)
+            // Remote administration is allowed only while the values are written, then denied again.
+            bool remoteAdministratorAccessDenied = SPWebService.ContentService.RemoteAdministratorAccessDenied;
+            if (remoteAdministratorAccessDenied)
             {
                 SPWebService.ContentService.RemoteAdministratorAccessDenied = false;
                 SPWebService.ContentService.Update();
             }
 
-            // A missing Key, AlwaysUpdate or ScopeTo attribute, or a non-boolean AlwaysUpdate,
-            // throws and ends the run; entries already handled stay written.
-            XDocument xDocument = XDocument.Parse(File.ReadAllText(pathToConfigFile, System.Text.Encoding.UTF8));
-            var element = xDocument.Root;
-
-            foreach (var configtag in element.Elements())
+            try
             {
-                var key = configtag.Attribute("Key").Value;
-                var alwaysUpdate = bool.Parse(configtag.Attribute("AlwaysUpdate").Value);
-                var value = configtag.Value.Trim();
+                // A missing Key, AlwaysUpdate or ScopeTo attribute, or a non-boolean AlwaysUpdate,
+                // throws and ends the run; entries already handled stay written.
+                XDocument xDocument = XDocument.Parse(File.ReadAllText(pathToConfigFile, System.Text.Encoding.UTF8));
+                var element = xDocument.Root;
 
-                // Removes CDATA markers left as literal text in the element's value.
-                if (value.Contains("<![CDATA["))
+                foreach (var configtag in element.Elements())
                 {
-                    value = value.Replace("<![CDATA[", "").Replace("]]>", "");
-                }
+                    var key = configtag.Attribute("Key").Value;
+                    var alwaysUpdate = bool.Parse(configtag.Attribute("AlwaysUpdate").Value);
+                    var value = configtag.Value.Trim();
 
-                var scope = configtag.Attribute("ScopeTo").Value;
-                var defValue = string.Empty;
-
-                // ScopeTo only picks the level; the web application written is the one of the
-                // current web.
-                if (scope.StartsWith("http")) 
-                {
-                    defValue = ConfigManager.GetValue(key, Level.WebApp);
-                    // A stored empty string counts as present, so only a missing or unreadable
-                    // value, or AlwaysUpdate, causes a write.
-                    if (defValue == null || alwaysUpdate)
+                    // Removes CDATA markers left as literal text in the element's value.
+                    if (value.Contains("<![CDATA["))
                     {
-                        ConfigManager.SetValue(key, value, Level.WebApp);
+                        value = value.Replace("<![CDATA[", "").Replace("]]>", "");
+                    }
+
+                    var scope = configtag.Attribute("ScopeTo").Value;
+                    var defValue = string.Empty;
+
+                    // A URL in ScopeTo names the web application written; anything else means the farm.
+                    if (scope.StartsWith("http")) 
+                    {
+                        ExecutingEnvironment.Current.SetCurrentUrl(scope);
+                        defValue = ConfigManager.GetValue(key, Level.WebApp);
+                        // A stored empty string counts as present, so only a missing or unreadable
+                        // value, or AlwaysUpdate, causes a write.
+                        if (defValue == null || alwaysUpdate)
+                        {
+                            ConfigManager.SetValue(key, value, Level.WebApp);
+                        }
+                    }
+                    else 
+                    {
+                        defValue = ConfigManager.GetValue(key, Level.Farm);
+                        if (defValue == null || alwaysUpdate)
+                        {
+                            ConfigManager.SetValue(key, value, Level.Farm);
+                        }
                     }
                 }
-                else 
+            }
+            finally
+            {
+                if (remoteAdministratorAccessDenied)
                 {
-                    defValue = ConfigManager.GetValue(key, Level.Farm);
-                    if (defValue == null || alwaysUpdate)
-                    {
-                        ConfigManager.SetValue(key, value, Level.Farm);
-                    }
+                    SPWebService.ContentService.RemoteAdministratorAccessDenied = true;
+                    SPWebService.ContentService.Update();
                 }
             }
         }
@@ -83,7 +96,7 @@ namespace Galviro.SharePoint.Core.Configuration
                 if (ExecutingEnvironment.Current.Web != null)
                     configManager.SetWeb(ExecutingEnvironment.Current.Web);
 
-                result = configManager.GetFromPropertyBag<string>(key, configManager.GetPropertyBag(level == Level.WebApp ? ConfigLevel.CurrentSPWebApplication : ConfigLevel.CurrentSPWeb));
+                result = configManager.GetFromPropertyBag<string>(key, configManager.GetPropertyBag(level == Level.WebApp ? ConfigLevel.CurrentSPWebApplication : ConfigLevel.CurrentSPFarm));
             } catch (Exception e) {
                 ExecutingEnvironment.Current.Log(new LogEntry { Level = System.Diagnostics.TraceLevel.Warning, Message = "Could not load config value (" + key + "). Exception: " + e.ToString()});
             }
@@ -98,7 +111,7 @@ namespace Galviro.SharePoint.Core.Configuration
 
             configManager.SetWeb(ExecutingEnvironment.Current.Web);
 
-            var propertyBag = configManager.GetPropertyBag(level == Level.WebApp ? ConfigLevel.CurrentSPWebApplication : ConfigLevel.CurrentSPWeb);
+            var propertyBag = configManager.GetPropertyBag(level == Level.WebApp ? ConfigLevel.CurrentSPWebApplication : ConfigLevel.CurrentSPFarm);
             configManager.SetInPropertyBag(key, val, propertyBag);
 
             // Example: the first key A on an empty list gives "¤A"; the recursive call then
@@ -161,7 +174,7 @@ namespace Galviro.SharePoint.Core.Configuration
             var configManager = serviceLocator.GetInstance<IConfigManager>();
             configManager.SetWeb(ExecutingEnvironment.Current.Web);
 
-            var propertyBag = configManager.GetPropertyBag(level == Level.WebApp ? ConfigLevel.CurrentSPWebApplication : ConfigLevel.CurrentSPWeb);
+            var propertyBag = configManager.GetPropertyBag(level == Level.WebApp ? ConfigLevel.CurrentSPWebApplication : ConfigLevel.CurrentSPFarm);
             configManager.RemoveKeyFromPropertyBag(key, propertyBag);
 
             var existingKeysValue = GetValue(existingKeys, level);

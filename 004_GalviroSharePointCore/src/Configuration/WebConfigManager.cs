@@ -200,8 +200,8 @@ namespace Galviro.SharePoint.Core.Configuration
         {
             try
             {
-                application.Farm.Services.GetValue<SPWebService>().ApplyWebConfigModifications();
                 application.Update();
+                application.Farm.Services.GetValue<SPWebService>().ApplyWebConfigModifications();
                 log.WriteLine("All updates committed successfully");
             }
             catch (Exception e)
@@ -362,9 +362,10 @@ namespace Galviro.SharePoint.Core.Configuration
                     case SPWebConfigModification.SPWebConfigModificationType.EnsureChildNode:
                         modification.Type = SPWebConfigModification.SPWebConfigModificationType.EnsureChildNode;
                         modification.Value = element.ToString(SaveOptions.DisableFormatting);
-                        // A leaf element needs at least one attribute; for example, add with
-                        // name="X" is named add[@name='X'].
-                        modification.Name = string.Format("{0}[@{1}='{2}']", element.Name.LocalName, element.FirstAttribute.Name.LocalName, element.FirstAttribute.Value);
+                        // A leaf element is named by its first attribute; for example, add with
+                        // name="X" is named add[@name='X']. One without attributes is named by itself.
+                        modification.Name = element.FirstAttribute == null ? element.Name.LocalName
+                            : string.Format("{0}[@{1}='{2}']", element.Name.LocalName, element.FirstAttribute.Name.LocalName, element.FirstAttribute.Value);
                         break;
                     case SPWebConfigModification.SPWebConfigModificationType.EnsureAttribute:
                         modification.Type = SPWebConfigModification.SPWebConfigModificationType.EnsureAttribute;
