@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using Galviro.Logging.Facade.Client;
+using Galviro.Logging.Facade.Config;
 using Galviro.Logging.Facade.Listeners;
 using Xunit;
 
@@ -79,6 +80,7 @@ namespace Galviro.Logging.Facade.Tests
             Assert.True(settings.WriteActivityTracingToEventLogOnFailure);
             Assert.False(settings.WriteToFileInsteadOfEventLogOnFailure);
             Assert.True(settings.MultiThreadingAllowed);
+            Assert.Equal("token", new LoggingServiceTraceListener(new InitData { EndpointUri = "http://127.0.0.1:1/t", LoggingToken = "token" }.ToString()).Settings.LoggingToken);
 
             Assert.Equal("http://127.0.0.1:1/bare", new LoggingServiceTraceListener("http://127.0.0.1:1/bare").Settings.EndpointUri);
             Assert.Throws<ApplicationException>(() => new LoggingServiceTraceListener("EndpointConfiguration=x"));

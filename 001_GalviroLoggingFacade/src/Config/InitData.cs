@@ -43,9 +43,7 @@ namespace Galviro.Logging.Facade.Config
       if (!string.IsNullOrEmpty(this.FallbackFileLogFolder)) sb.AppendFormat("FallbackFileLogFolder={0};", this.FallbackFileLogFolder);
       if (this.UseDefaultWebProxy.HasValue) sb.AppendFormat("UseDefaultWebProxy={0};", this.UseDefaultWebProxy);
       if (this.MultiThreadingAllowed.HasValue) sb.AppendFormat("MultiThreadingAllowed={0};", this.MultiThreadingAllowed);
-      // The token is always masked, so a string built with a token cannot be used as
-      // initializeData without replacing it.
-      if (!string.IsNullOrEmpty(this.LoggingToken)) sb.AppendFormat("LoggingToken={0};", "**********");
+      if (!string.IsNullOrEmpty(this.LoggingToken)) sb.AppendFormat("LoggingToken={0};", this.LoggingToken);
 
       return sb.ToString();
     }
