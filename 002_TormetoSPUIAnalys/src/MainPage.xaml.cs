@@ -77,8 +77,9 @@ namespace Tormeto.SP.UI.Analys
                     {
                         GridBox.SetData(result.Data);
                         // Forces the filter panel visible again after results arrive, even if the
-                        // user had hidden it, without changing the grid height.
+                        // user had hidden it, with the grid height that goes with it.
                         GoToState(Mode.GridWithQuery);
+                        GridBox.SetHeight(335);
                     },
                     ex => ErrorHandler.Instance.HandleError(ex));
             }

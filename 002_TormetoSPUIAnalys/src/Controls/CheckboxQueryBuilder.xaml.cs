@@ -103,9 +103,9 @@ namespace Tormeto.SP.UI.Analys.Controls
                 return;
             }
 
-            // A query still named like the shared-query heading is treated as unnamed, so the
-            // prompt starts empty.
-            bool filterNameIsDefaultQueryName = query.Name == GlobalQueriesText;
+            // A query still named like a heading of the saved-query list is treated as unnamed,
+            // so the prompt starts empty.
+            bool filterNameIsDefaultQueryName = query.Name == GlobalQueriesText || query.Name == PersonalQueriesHeading;
             var sp = new SavePrompt();
             sp.AdminPart.Visibility = UserInfo.Instance.HasAdminPriveleges ? Visibility.Visible : Visibility.Collapsed;
             sp.cbIsGlobal.IsChecked = !query.IsPersonal;
@@ -137,13 +137,14 @@ namespace Tormeto.SP.UI.Analys.Controls
             SelectSavedSelection.Style = Application.Current.Resources["QueryBuilderHeadingDisabled"] as Style;
             CreateNewSelection.Style = Application.Current.Resources["QueryBuilderHeading"] as Style;
             SavedQueryChoice.Visibility = Visibility.Collapsed;
+            SaveButton.Visibility = Visibility.Collapsed;
+            DeleteButton.Visibility = Visibility.Collapsed;
         }
 
         private void DeleteButton_Click(object sender, RoutedEventArgs e)
         {
-            // Nothing happens when no query is selected. Heading rows have ID 0, so selecting one
-            // sends a delete request for ID 0.
-            if(SavedQueryChoice.SelectedItem != null)
+            // Nothing happens when no query, or a heading row (ID 0), is selected.
+            if(SavedQueryChoice.SelectedItem != null && ((Query)SavedQueryChoice.SelectedItem).ID != 0)
             {
                 var query = (Query) SavedQueryChoice.SelectedItem;
                 // On success the list is reloaded and the service's result text is shown to the
@@ -326,9 +327,10 @@ namespace Tormeto.SP.UI.Analys.Controls
                     // already loaded. Entities are matched by Name and fields by InternalName.
                     foreach (var qEntity in savedQuery.Entities)
                     {
-                        // This is null if a saved entity no longer exists; the next line then
-                        // throws, and the catch below leaves the query partly loaded.
+                        // A saved entity that no longer exists is skipped.
                         var existingEntity = viewModel.Query.Entities.SingleOrDefault(p => p.Name == qEntity.Name);
+                        if (existingEntity == null)
+                            continue;
                         existingEntity.IsPrimary = qEntity.IsPrimary;
                         existingEntity.Checked = qEntity.Checked;
 
@@ -342,15 +344,16 @@ namespace Tormeto.SP.UI.Analys.Controls
                     }
 
 
-                    // If no saved entity is primary, primaryEntity is null and this line throws
-                    // before the filters are set.
-                    viewModel.PrimaryEntity = viewModel.Query.Entities.SingleOrDefault(p => p.Name == primaryEntity.Name);
+                    // A saved query with no primary entity leaves the primary entity unset.
+                    if (primaryEntity != null)
+                        viewModel.PrimaryEntity = viewModel.Query.Entities.SingleOrDefault(p => p.Name == primaryEntity.Name);
 
                     FilterContainer.SetFilters(savedQuery.Filters);
 
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
+                    ErrorHandler.Instance.HandleError(ex);
                 }
             }
         }

@@ -19,8 +19,8 @@ namespace Tormeto.SP.UI.Analys.Controls
         /// </summary>
         List<Entity> currentTypesInFilters;
         /// <summary>
-        /// Stays null until the lookup call in FilterBox_Loaded returns; SetFilters and
-        /// GetCurrentFilters dereference it, so they need that call to have completed.
+        /// Stays null until the lookup call in FilterBox_Loaded returns; until then SetFilters and
+        /// GetCurrentFilters treat every field as a plain one.
         /// </summary>
         List<LookupField> lookupInfo;
         public FilterBox()
@@ -82,7 +82,7 @@ namespace Tormeto.SP.UI.Analys.Controls
                     // Lookup fields are held by identifier but the editor shows the text, so the
                     // stored Guid is mapped back to its display value; the value must be a Guid
                     // present in the lookup list or First throws.
-                    if (lookupInfo.Any(li => li.FieldName == (filterPart as FieldFilter).Field.LookupColumn))
+                    if (lookupInfo != null && lookupInfo.Any(li => li.FieldName == (filterPart as FieldFilter).Field.LookupColumn))
                     {
                         var lookup = lookupInfo.First(li => li.FieldName == (filterPart as FieldFilter).Field.LookupColumn);
                         descriptors.Add(new FilterDescriptor
@@ -122,7 +122,7 @@ namespace Tormeto.SP.UI.Analys.Controls
             {
                 //Single Filter                                
                 FilterDescriptor descr = item as FilterDescriptor;
-                if (lookupInfo.Any(l => l.FieldName == descr.Member))
+                if (lookupInfo != null && lookupInfo.Any(l => l.FieldName == descr.Member))
                 {
                     // Reverse of SetFiltersRecursive: the chosen display text is turned back into
                     // its identifier, so a text not in the lookup values throws.
@@ -243,6 +243,8 @@ namespace Tormeto.SP.UI.Analys.Controls
                         });
                     });
                     PaneGroup.Visibility = Visibility.Collapsed;
+                    ExpandImage.Visibility = Visibility.Visible;
+                    CollapseImage.Visibility = Visibility.Collapsed;
                 },
                 (ex) =>
                 {

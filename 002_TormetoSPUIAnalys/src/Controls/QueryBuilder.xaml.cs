@@ -33,6 +33,10 @@ namespace Tormeto.SP.UI.Analys.Controls
         }
         public void QueryBuilder_Loaded(object source, RoutedEventArgs args)
         {
+            // Loaded fires again each time the control is shown again, so the handlers are taken
+            // off before they are added.
+            Query.FilterReady -= new EventHandler<GenericEventArgs<Query>>(Query_FilterReady);
+            Query.FieldsUpdated -= new EventHandler<GenericEventArgs<List<Field>>>(Query_FieldsUpdated);
             Query.FilterReady += new EventHandler<GenericEventArgs<Query>>(Query_FilterReady);
             Query.FieldsUpdated += new EventHandler<GenericEventArgs<List<Field>>>(Query_FieldsUpdated);
             // The view model only exists after entities arrive, so binding and loading saved
@@ -140,7 +144,7 @@ namespace Tormeto.SP.UI.Analys.Controls
 
                 // A heading entry is matched by its name, so choosing it starts a save with no
                 // name.
-                var isGlobalQuery = query.Name == GlobalQueriesText;
+                var isGlobalQuery = query.Name == GlobalQueriesText || query.Name == PersonalQueriesHeading;
                 // The prompt starts with no name for a heading, or for a shared query when the
                 // user is not an administrator, so an existing name is not offered for reuse.
                 string result = (isGlobalQuery || (!UserInfo.Instance.HasAdminPriveleges && !query.IsPersonal)) ? string.Empty : query.Name;
