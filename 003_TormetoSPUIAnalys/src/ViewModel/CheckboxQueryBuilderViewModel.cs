@@ -65,10 +65,11 @@ namespace Tormeto.SP.UI.Analys.ViewModel
             set
             {
                 // A null value is ignored, so Query is never null after construction. The handler
-                // is attached to each new query but never removed from the old one, which keeps
-                // raising events here.
+                // moves from the old query to the new one.
                 if (value != null)
                 {
+                    if (query != null)
+                        query.PropertyChanged -= Query_PropertyChanged;
                     query = value;
                     query.PropertyChanged += Query_PropertyChanged;
                     OnPropertyChanged("HasEntitySelected");
