@@ -121,5 +121,12 @@ namespace Galviro.SharePoint.UI.Layouts.Galviro.SharePoint.UI
         {
             SPUtility.Redirect("Config.aspx", SPRedirectFlags.Default, this.Context);
         }
+
+        protected override void OnUnload(EventArgs e)
+        {
+            base.OnUnload(e);
+
+            ExecutingEnvironment.Current.Destroy();
+        }
     }
 }
