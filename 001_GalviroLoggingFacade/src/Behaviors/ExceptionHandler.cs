@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.ServiceModel;
 using System.ServiceModel.Dispatcher;
 using System.ServiceModel.Channels;
+using Galviro.Logging.Facade.Constants;
 
 namespace Galviro.Logging.Facade.Behaviors
 {
@@ -13,7 +14,7 @@ namespace Galviro.Logging.Facade.Behaviors
     public class ExceptionHandler : IErrorHandler
     {
         private const string CATEGORY = "ExceptionLogging";
-        private const string SOURCE = "Galviro.Logging";
+        private const string SOURCE = SourceConstants.GalviroLogging;
 
         private string _contractName;
         private string _endpointUri;

@@ -2,6 +2,7 @@ using System;
 using System.ServiceModel.Dispatcher;
 using System.Xml.Serialization;
 using System.Security.Principal;
+using Galviro.Logging.Facade.Constants;
 using Galviro.Logging.Facade.Context;
 
 namespace Galviro.Logging.Facade.Behaviors
@@ -24,9 +25,9 @@ namespace Galviro.Logging.Facade.Behaviors
     /// <summary>
     /// Default names, used unless a subclass or the creator assigns new ones through the setters.
     /// </summary>
-    private string _category = "OperationLogging";
+    private string _category = CategoryConstants.OperationLogging;
     private string _messageLoggingCategory = "OperationLogging.Message";
-    private string _source = "Galviro.Logging";
+    private string _source = SourceConstants.GalviroLogging;
 
     public OperationInterceptorBase(IOperationInvoker mainInvoker, string contractName, string operationName, bool exceptionLoggingEnabled, bool activityLoggingEnabled, bool messageLoggingEnabled)
     {
@@ -181,7 +182,7 @@ namespace Galviro.Logging.Facade.Behaviors
     }
     #endregion *IOperationInvoker
 
-    #region *Virtual (overridable) methodsVirtual
+    #region *Virtual (overridable) methods
 
     protected virtual void OnEntry(object instance, object[] inputs)
     { 
@@ -195,6 +196,6 @@ namespace Galviro.Logging.Facade.Behaviors
     { 
     }
 
-    #endregion *Virtual (overridable) methodsVirtual
+    #endregion *Virtual (overridable) methods
   }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Runtime.Remoting.Messaging;
+using Galviro.Logging.Facade.Constants;
 
 namespace Galviro.Logging.Facade.Context
 {
@@ -34,7 +35,7 @@ namespace Galviro.Logging.Facade.Context
       string result = null;
       try
       {
-        result = System.Runtime.Remoting.Messaging.CallContext.LogicalGetData("Galviro.Logging.TraceSessionId") as string;
+        result = System.Runtime.Remoting.Messaging.CallContext.LogicalGetData(ContextKeyConstants.TraceSessionIdKey) as string;
       }
       catch (Exception)
       {
@@ -47,7 +48,7 @@ namespace Galviro.Logging.Facade.Context
     {
       try
       {
-        System.Runtime.Remoting.Messaging.CallContext.LogicalSetData("Galviro.Logging.TraceSessionId", traceSessionId);
+        System.Runtime.Remoting.Messaging.CallContext.LogicalSetData(ContextKeyConstants.TraceSessionIdKey, traceSessionId);
       }
       catch (Exception)
       {
@@ -77,7 +78,7 @@ namespace Galviro.Logging.Facade.Context
       string result = null;
       try
       {
-        result = CallContext.LogicalGetData("Galviro.Logging.OriginalCaller") as string;
+        result = CallContext.LogicalGetData(ContextKeyConstants.OriginalCallerKey) as string;
       }
       catch (Exception)
       {
@@ -90,7 +91,7 @@ namespace Galviro.Logging.Facade.Context
     {
       try
       { 
-        CallContext.LogicalSetData("Galviro.Logging.OriginalCaller", originalCaller);
+        CallContext.LogicalSetData(ContextKeyConstants.OriginalCallerKey, originalCaller);
       }
       catch (Exception)
       {
@@ -120,7 +121,7 @@ namespace Galviro.Logging.Facade.Context
       string result = null;
       try
       {
-        result = System.Runtime.Remoting.Messaging.CallContext.LogicalGetData("Galviro.Logging.ClientIdentity") as string;
+        result = System.Runtime.Remoting.Messaging.CallContext.LogicalGetData(ContextKeyConstants.ClientIdentityKey) as string;
       }
       catch (Exception)
       {
@@ -133,7 +134,7 @@ namespace Galviro.Logging.Facade.Context
     {
       try
       {
-        System.Runtime.Remoting.Messaging.CallContext.LogicalSetData("Galviro.Logging.ClientIdentity", clientIdentity);
+        System.Runtime.Remoting.Messaging.CallContext.LogicalSetData(ContextKeyConstants.ClientIdentityKey, clientIdentity);
       }
       catch (Exception)
       {
@@ -168,7 +169,7 @@ namespace Galviro.Logging.Facade.Context
       string result = null;
       try
       {
-        result = CallContext.LogicalGetData("Galviro.Logging.ExtRefId") as string;
+        result = CallContext.LogicalGetData(ContextKeyConstants.ExtRefIdKey) as string;
       }
       catch (Exception)
       {
@@ -181,7 +182,7 @@ namespace Galviro.Logging.Facade.Context
     {
       try
       {
-        System.Runtime.Remoting.Messaging.CallContext.LogicalSetData("Galviro.Logging.ExtRefId", extRefId);
+        System.Runtime.Remoting.Messaging.CallContext.LogicalSetData(ContextKeyConstants.ExtRefIdKey, extRefId);
       }
       catch (Exception)
       {
@@ -204,7 +205,7 @@ namespace Galviro.Logging.Facade.Context
       string result = null;
       try
       {
-        result = System.Runtime.Remoting.Messaging.CallContext.LogicalGetData("Galviro.Logging.ClientVersion") as string;
+        result = System.Runtime.Remoting.Messaging.CallContext.LogicalGetData(ContextKeyConstants.ClientVersionKey) as string;
       }
       catch (Exception)
       {
@@ -217,7 +218,7 @@ namespace Galviro.Logging.Facade.Context
     {
       try
       {
-        System.Runtime.Remoting.Messaging.CallContext.LogicalSetData("Galviro.Logging.ClientVersion", clientVersion);
+        System.Runtime.Remoting.Messaging.CallContext.LogicalSetData(ContextKeyConstants.ClientVersionKey, clientVersion);
       }
       catch (Exception)
       {
@@ -239,7 +240,7 @@ namespace Galviro.Logging.Facade.Context
       string result = null;
       try
       {
-        result = System.Runtime.Remoting.Messaging.CallContext.LogicalGetData("Galviro.Logging.ClientInfo") as string;
+        result = System.Runtime.Remoting.Messaging.CallContext.LogicalGetData(ContextKeyConstants.ClientInfoKey) as string;
       }
       catch (Exception)
       {
@@ -252,7 +253,7 @@ namespace Galviro.Logging.Facade.Context
     {
       try
       {
-        System.Runtime.Remoting.Messaging.CallContext.LogicalSetData("Galviro.Logging.ClientInfo", clientInfo);
+        System.Runtime.Remoting.Messaging.CallContext.LogicalSetData(ContextKeyConstants.ClientInfoKey, clientInfo);
       }
       catch (Exception)
       {

@@ -4,6 +4,7 @@ using System.ServiceModel.Dispatcher;
 using System.ServiceModel.Channels;
 using System.ServiceModel;
 using System.Runtime.Serialization;
+using Galviro.Logging.Facade.Constants;
 using Galviro.Logging.Facade.Context;
 
 namespace Galviro.Logging.Facade.Behaviors
@@ -53,36 +54,36 @@ namespace Galviro.Logging.Facade.Behaviors
 
 			// Each header is added only when absent. A value already set on the message wins and
 			// is not duplicated.
-			if (request.Headers.FindHeader("ClientIdentity", "galviro.se/logging/v1") == -1)
+			if (request.Headers.FindHeader(MessageHeaderConstants.ClientIdentityName, MessageHeaderConstants.Namespace) == -1)
 			{
 				request.Headers.Add(
-					MessageHeader.CreateHeader("ClientIdentity", "galviro.se/logging/v1", GetClientIdentityBeforeSend(), StringSerializer));
+					MessageHeader.CreateHeader(MessageHeaderConstants.ClientIdentityName, MessageHeaderConstants.Namespace, GetClientIdentityBeforeSend(), StringSerializer));
 			}
-			if (request.Headers.FindHeader("OriginalCaller", "galviro.se/logging/v1") == -1)
+			if (request.Headers.FindHeader(MessageHeaderConstants.OriginalCallerName, MessageHeaderConstants.Namespace) == -1)
 			{
 				request.Headers.Add(
-					MessageHeader.CreateHeader("OriginalCaller", "galviro.se/logging/v1", GetOriginalCallerBeforeSend(), StringSerializer));
+					MessageHeader.CreateHeader(MessageHeaderConstants.OriginalCallerName, MessageHeaderConstants.Namespace, GetOriginalCallerBeforeSend(), StringSerializer));
 			}
-			if (request.Headers.FindHeader("TraceSessionId", "galviro.se/logging/v1") == -1)
+			if (request.Headers.FindHeader(MessageHeaderConstants.TraceSessionIdName, MessageHeaderConstants.Namespace) == -1)
 			{
 				request.Headers.Add(
-					MessageHeader.CreateHeader("TraceSessionId", "galviro.se/logging/v1", GetTraceSessionIdBeforeSend(), StringSerializer));
+					MessageHeader.CreateHeader(MessageHeaderConstants.TraceSessionIdName, MessageHeaderConstants.Namespace, GetTraceSessionIdBeforeSend(), StringSerializer));
 			}
-			if (request.Headers.FindHeader("ExtRefId", "galviro.se/logging/v1") == -1)
+			if (request.Headers.FindHeader(MessageHeaderConstants.ExtRefIdName, MessageHeaderConstants.Namespace) == -1)
 			{
 				request.Headers.Add(
-					MessageHeader.CreateHeader("ExtRefId", "galviro.se/logging/v1", GetExtRefIdBeforeSend(), StringSerializer));
+					MessageHeader.CreateHeader(MessageHeaderConstants.ExtRefIdName, MessageHeaderConstants.Namespace, GetExtRefIdBeforeSend(), StringSerializer));
 			}
 
-			if (request.Headers.FindHeader("ClientVersion", "galviro.se/logging/v1") == -1)
+			if (request.Headers.FindHeader(MessageHeaderConstants.ClientVersionName, MessageHeaderConstants.Namespace) == -1)
 			{
 				request.Headers.Add(
-					MessageHeader.CreateHeader("ClientVersion", "galviro.se/logging/v1", GetClientVersionBeforeSend(), StringSerializer));
+					MessageHeader.CreateHeader(MessageHeaderConstants.ClientVersionName, MessageHeaderConstants.Namespace, GetClientVersionBeforeSend(), StringSerializer));
 			}
-			if (request.Headers.FindHeader("ClientInfo", "galviro.se/logging/v1") == -1)
+			if (request.Headers.FindHeader(MessageHeaderConstants.ClientInfoName, MessageHeaderConstants.Namespace) == -1)
 			{
 				request.Headers.Add(
-					MessageHeader.CreateHeader("ClientInfo", "galviro.se/logging/v1", GetClientInfoBeforeSend(), StringSerializer));
+					MessageHeader.CreateHeader(MessageHeaderConstants.ClientInfoName, MessageHeaderConstants.Namespace, GetClientInfoBeforeSend(), StringSerializer));
 			}
 
 			// There is no correlation state, and AfterReceiveReply does nothing with the reply.
@@ -156,10 +157,10 @@ namespace Galviro.Logging.Facade.Behaviors
 			try
 			{
 				if (OperationContext.Current.IncomingMessageHeaders.FindHeader(
-					"ClientIdentity", "galviro.se/logging/v1") != -1)
+					MessageHeaderConstants.ClientIdentityName, MessageHeaderConstants.Namespace) != -1)
 				{
 					clientIdentity = OperationContext.Current.IncomingMessageHeaders.GetHeader<string>(
-						"ClientIdentity", "galviro.se/logging/v1");
+						MessageHeaderConstants.ClientIdentityName, MessageHeaderConstants.Namespace);
 				}
 				else
 				{
@@ -182,10 +183,10 @@ namespace Galviro.Logging.Facade.Behaviors
 			try
 			{
 				if (OperationContext.Current.IncomingMessageHeaders.FindHeader(
-					"OriginalCaller", "galviro.se/logging/v1") != -1)
+					MessageHeaderConstants.OriginalCallerName, MessageHeaderConstants.Namespace) != -1)
 				{
 					originalCaller = OperationContext.Current.IncomingMessageHeaders.GetHeader<string>(
-						"OriginalCaller", "galviro.se/logging/v1");
+						MessageHeaderConstants.OriginalCallerName, MessageHeaderConstants.Namespace);
 				}
 				else
 				{
@@ -212,10 +213,10 @@ namespace Galviro.Logging.Facade.Behaviors
 			try
 			{
 				if (OperationContext.Current.IncomingMessageHeaders.FindHeader(
-					"TraceSessionId", "galviro.se/logging/v1") != -1)
+					MessageHeaderConstants.TraceSessionIdName, MessageHeaderConstants.Namespace) != -1)
 				{
 					traceSessionId = OperationContext.Current.IncomingMessageHeaders.GetHeader<string>(
-						"TraceSessionId", "galviro.se/logging/v1");
+						MessageHeaderConstants.TraceSessionIdName, MessageHeaderConstants.Namespace);
 				}
 				if (string.IsNullOrEmpty(traceSessionId))
 				{
@@ -238,10 +239,10 @@ namespace Galviro.Logging.Facade.Behaviors
 			try
 			{
 				if (OperationContext.Current.IncomingMessageHeaders.FindHeader(
-					"ExtRefId", "galviro.se/logging/v1") != -1)
+					MessageHeaderConstants.ExtRefIdName, MessageHeaderConstants.Namespace) != -1)
 				{
 					extRefId = OperationContext.Current.IncomingMessageHeaders.GetHeader<string>(
-						"ExtRefId", "galviro.se/logging/v1");
+						MessageHeaderConstants.ExtRefIdName, MessageHeaderConstants.Namespace);
 				}
 				if (string.IsNullOrEmpty(extRefId))
 				{
@@ -260,23 +261,23 @@ namespace Galviro.Logging.Facade.Behaviors
 
 		public static string GetClientVersionAfterReceive()
 		{
-			string extRefId = null;
+			string clientVersion = null;
 			try
 			{
 				if (OperationContext.Current.IncomingMessageHeaders.FindHeader(
-					"ClientVersion", "galviro.se/logging/v1") != -1)
+					MessageHeaderConstants.ClientVersionName, MessageHeaderConstants.Namespace) != -1)
 				{
-					extRefId = OperationContext.Current.IncomingMessageHeaders.GetHeader<string>(
-						"ClientVersion", "galviro.se/logging/v1");
+					clientVersion = OperationContext.Current.IncomingMessageHeaders.GetHeader<string>(
+						MessageHeaderConstants.ClientVersionName, MessageHeaderConstants.Namespace);
 				}
-				if (string.IsNullOrEmpty(extRefId))
+				if (string.IsNullOrEmpty(clientVersion))
 				{
-					extRefId = LoggingCallContext.GetClientVersion();
+					clientVersion = LoggingCallContext.GetClientVersion();
 				}
 			}
 			catch (Exception ex)
 			{ }
-			return extRefId;
+			return clientVersion;
 		}
 
 		private string GetClientInfoBeforeSend()
@@ -286,23 +287,23 @@ namespace Galviro.Logging.Facade.Behaviors
 
 		public static string GetClientInfoAfterReceive()
 		{
-			string extRefId = null;
+			string clientInfo = null;
 			try
 			{
 				if (OperationContext.Current.IncomingMessageHeaders.FindHeader(
-					"ClientInfo", "galviro.se/logging/v1") != -1)
+					MessageHeaderConstants.ClientInfoName, MessageHeaderConstants.Namespace) != -1)
 				{
-					extRefId = OperationContext.Current.IncomingMessageHeaders.GetHeader<string>(
-						"ClientInfo", "galviro.se/logging/v1");
+					clientInfo = OperationContext.Current.IncomingMessageHeaders.GetHeader<string>(
+						MessageHeaderConstants.ClientInfoName, MessageHeaderConstants.Namespace);
 				}
-				if (string.IsNullOrEmpty(extRefId))
+				if (string.IsNullOrEmpty(clientInfo))
 				{
-					extRefId = LoggingCallContext.GetClientInfo();
+					clientInfo = LoggingCallContext.GetClientInfo();
 				}
 			}
 			catch (Exception ex)
 			{ }
-			return extRefId;
+			return clientInfo;
 		}
 	}
 }

@@ -23,7 +23,7 @@ namespace Galviro.Logging.Facade.Behaviors
     /// </remarks>
     public class MessageIOLoggingInspector : IClientMessageInspector, IDispatchMessageInspector
     {
-        private const string CATEGORY = "MessageIOLogging";
+        private const string CATEGORY = CategoryConstants.MessageIOLogging;
         private const string SOURCE = SourceConstants.GalviroLogging;
 
         #region IClientMessageInspector

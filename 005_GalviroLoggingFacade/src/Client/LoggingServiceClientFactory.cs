@@ -1,4 +1,6 @@
 using Galviro.Logging.Contracts.Helpers;
+using Galviro.Logging.Facade.Config;
+using Galviro.Logging.Facade.Constants;
 using System;
 using System.Linq;
 using System.Net;
@@ -45,10 +47,10 @@ namespace Galviro.Logging.Facade.Client
 						// Matching is case-insensitive.
 						switch (endpointConfiguration.ToLower())
 						{
-							case "wshttpbinding_no_security":
+							case EndpointConfiguration.WsHttpBinding_No_Security:
 								binding = new WSHttpBinding(SecurityMode.None);
 								break;
-							case "wshttpbinding_transportwithmessagecredentialusername":
+							case EndpointConfiguration.WsHttpBinding_TransportWithMessageCredentialUserName:
 								binding = new WSHttpBinding(SecurityMode.TransportWithMessageCredential);
 								((WSHttpBinding)binding).Security.Message.EstablishSecurityContext = false;
 								((WSHttpBinding)binding).Security.Message.ClientCredentialType = MessageCredentialType.UserName;
@@ -94,7 +96,7 @@ namespace Galviro.Logging.Facade.Client
 					{
 						// The user name is fixed and loggingToken serves as the password. This
 						// applies only to the user name configuration.
-						logger.ClientCredentials.UserName.UserName = "logging";
+						logger.ClientCredentials.UserName.UserName = AuthConstants.LoggingClientCredentialsUserName;
 						logger.ClientCredentials.UserName.Password = loggingToken;
 					}
 
