@@ -81,12 +81,12 @@ namespace Galviro.Logging.Facade.SharePoint.Context
             string result = string.Empty;
             try
             {
-                Guid empty = Guid.Empty;
+                Guid activityId = Guid.Empty;
                 // Code 1 asks Windows to copy the calling thread's current trace activity ID into
                 // the ref Guid.
-                EventActivityIdControl(EVENT_ACTIVITY_CTRL_GET_ID, ref empty);
+                EventActivityIdControl(EVENT_ACTIVITY_CTRL_GET_ID, ref activityId);
                 // Default "D" format gives 36 characters: 32 hex digits with hyphens.
-                result = empty.ToString();
+                result = activityId.ToString();
             }
             catch (Exception e)
             {

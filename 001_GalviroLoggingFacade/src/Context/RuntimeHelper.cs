@@ -109,10 +109,7 @@ namespace Galviro.Logging.Facade.Context
         /// </summary>
         public static string GetTraceSessionId()
         {
-            string specValue = null;
-            specValue = Guid.NewGuid().ToString();
-
-            return specValue;
+            return Guid.NewGuid().ToString();
         }
 
         public static string GetExtRefId()
@@ -219,9 +216,7 @@ namespace Galviro.Logging.Facade.Context
             }
             catch (System.Exception)
             {
-                int? returnValue;
-                returnValue = null;
-                return returnValue;
+                return null;
             }
         }
         
@@ -245,9 +240,7 @@ namespace Galviro.Logging.Facade.Context
             }
             catch (System.Exception)
             {
-                int? returnValue;
-                returnValue = null;
-                return returnValue;
+                return null;
             }
         }
     }

@@ -143,24 +143,24 @@ namespace Galviro.Logging.Facade.Listeners
     {
       string result = null;
 
-      string locatorAssembly = null;
       string locatorTypeName = null;
+      string locatorAssembly = null;
 
       int delimPos = serviceLocator.IndexOf(",");
-      int locatorTypePos = delimPos + 1;
+      int locatorAssemblyPos = delimPos + 1;
       int length = serviceLocator.Length;
-      if (delimPos > 0 && locatorTypePos < length)
+      if (delimPos > 0 && locatorAssemblyPos < length)
       {
-        locatorAssembly = serviceLocator.Substring(0, delimPos);
-        locatorTypeName = serviceLocator.Substring(locatorTypePos);
+        locatorTypeName = serviceLocator.Substring(0, delimPos);
+        locatorAssembly = serviceLocator.Substring(locatorAssemblyPos);
       }
 
-      if (!string.IsNullOrEmpty(locatorAssembly) && !string.IsNullOrEmpty(locatorTypeName))
+      if (!string.IsNullOrEmpty(locatorTypeName) && !string.IsNullOrEmpty(locatorAssembly))
       {
         ObjectHandle handle = null;
         try
         {         
-          handle = Activator.CreateInstance(locatorTypeName, locatorAssembly);
+          handle = Activator.CreateInstance(locatorAssembly, locatorTypeName);
           if (handle != null)
           {
             ILoggingServiceLocator resolver = handle.Unwrap() as ILoggingServiceLocator;
@@ -188,24 +188,24 @@ namespace Galviro.Logging.Facade.Listeners
     {
       Contracts.Queues.ILoggingQueue result = null;
 
-      string locatorAssembly = null;
       string locatorTypeName = null;
+      string locatorAssembly = null;
 
       int delimPos = queueLocator.IndexOf(",");
-      int locatorTypePos = delimPos + 1;
+      int locatorAssemblyPos = delimPos + 1;
       int length = queueLocator.Length;
-      if (delimPos > 0 && locatorTypePos < length)
+      if (delimPos > 0 && locatorAssemblyPos < length)
       {
-        locatorAssembly = queueLocator.Substring(0, delimPos);
-        locatorTypeName = queueLocator.Substring(locatorTypePos);
+        locatorTypeName = queueLocator.Substring(0, delimPos);
+        locatorAssembly = queueLocator.Substring(locatorAssemblyPos);
       }
 
-      if (!string.IsNullOrEmpty(locatorAssembly) && !string.IsNullOrEmpty(locatorTypeName))
+      if (!string.IsNullOrEmpty(locatorTypeName) && !string.IsNullOrEmpty(locatorAssembly))
       {
         ObjectHandle handle = null;
         try
         {         
-          handle = Activator.CreateInstance(locatorTypeName, locatorAssembly);
+          handle = Activator.CreateInstance(locatorAssembly, locatorTypeName);
           if (handle != null)
           {
             Galviro.Logging.Contracts.Queues.ILoggingQueueLocator resolver = handle.Unwrap() as Galviro.Logging.Contracts.Queues.ILoggingQueueLocator;
