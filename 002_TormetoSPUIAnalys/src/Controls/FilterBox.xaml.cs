@@ -201,8 +201,8 @@ namespace Tormeto.SP.UI.Analys.Controls
                 });
             // Types still registered but absent from the new selection; their properties are
             // dropped by that display name prefix.
-            var availableEntityTypes = currentTypesInFilters.Where(curr => !types.Any(t => t.Name == curr.Name)).ToList();
-            availableEntityTypes
+            var deselectedEntityTypes = currentTypesInFilters.Where(curr => !types.Any(t => t.Name == curr.Name)).ToList();
+            deselectedEntityTypes
                 .ForEach(type => 
                 {
                     // A prefix match also catches another type whose name begins with this type's
@@ -255,14 +255,14 @@ namespace Tormeto.SP.UI.Analys.Controls
         void Filter_EditorCreated(object sender, EditorCreatedEventArgs e)
         {
             //Setting fixed values for look up columns
-            var fields = lookupInfo != null ? lookupInfo.FirstOrDefault(item => item.FieldName == e.ItemPropertyDefinition.PropertyName) : null;
-            if (fields != null)
+            var lookupField = lookupInfo != null ? lookupInfo.FirstOrDefault(item => item.FieldName == e.ItemPropertyDefinition.PropertyName) : null;
+            if (lookupField != null)
             {
                 // Only fills the items when the editor has none yet, so a recreated editor keeps
                 // its list.
                 if (((RadComboBox)e.Editor).ItemsSource == null)
                 {
-                    ((RadComboBox)e.Editor).ItemsSource = fields.Values.Select(v => v.Value);
+                    ((RadComboBox)e.Editor).ItemsSource = lookupField.Values.Select(v => v.Value);
                 }
             }
             //updating layouting for windows as the resizing of the filter component isn"t done during the normal gui layouting process.

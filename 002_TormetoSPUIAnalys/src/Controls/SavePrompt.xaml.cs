@@ -10,11 +10,11 @@ namespace Tormeto.SP.UI.Analys.Controls
 {
     public partial class SavePrompt : UserControl
     {
-        int ct;
+        int queryId;
         /// <summary>
         /// Unchecked; stays 0 until a caller assigns it.
         /// </summary>
-        public int QueryID { get { return ct; } set { ct = value; } }
+        public int QueryID { get { return queryId; } set { queryId = value; } }
 
 
         /// <summary>

@@ -17,8 +17,8 @@ namespace Tormeto.SP.UI.Analys.Controls
         /// The empty handler keeps the event from ever being null, so raising it needs no null
         /// check.
         /// </summary>
-        public event EventHandler<GenericEventArgs<List<Entity>>> EntitiesSelected = (param0, param1) => { }; //FÃ¶r att det inte ska vara null vid invokning
-        public event EventHandler<GenericEventArgs<List<Field>>> FieldsUpdated = (param0, param1) => { }; //FÃ¶r att det inte ska vara null vid invokning
+        public event EventHandler<GenericEventArgs<List<Entity>>> EntitiesSelected = (sender, e) => { }; //För att det inte ska vara null vid invokning
+        public event EventHandler<GenericEventArgs<List<Field>>> FieldsUpdated = (sender, e) => { }; //För att det inte ska vara null vid invokning
         public TreeContainer()
         {
             InitializeComponent();
