@@ -12,8 +12,7 @@ namespace Galviro.SharePoint.Core
         {
             get
             {
-                Type type = typeof(T);
-                return type.FullName;
+                return typeof(T).FullName;
             }
 
         }
@@ -22,8 +21,7 @@ namespace Galviro.SharePoint.Core
         {
             get
             {
-                Type type = typeof(T);
-                return type.Assembly.GetName().FullName;
+                return typeof(T).Assembly.GetName().FullName;
             }
         }
     }

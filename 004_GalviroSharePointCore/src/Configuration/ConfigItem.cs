@@ -12,7 +12,7 @@ namespace Galviro.SharePoint.Core.Configuration
         {
             get
             {
-                return "Edit.aspx?" + "Category=" + SPEncode.UrlEncode(Category) + "&Key=" + SPEncode.UrlEncode(Key);
+                return "Edit.aspx?Category=" + SPEncode.UrlEncode(Category) + "&Key=" + SPEncode.UrlEncode(Key);
             }
         }
 

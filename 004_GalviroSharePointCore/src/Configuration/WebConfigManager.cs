@@ -493,8 +493,7 @@ namespace Galviro.SharePoint.Core.Configuration
         /// </summary>
         private IEnumerable<XElement> FindConfigurationNodes()
         {
-            IEnumerable<XElement> nodes = webconfig.Root.Descendants();
-            return nodes;
+            return webconfig.Root.Descendants();
         }
     }
 }
