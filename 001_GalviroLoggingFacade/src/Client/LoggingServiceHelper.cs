@@ -146,7 +146,7 @@ namespace Galviro.Logging.Facade.Client
             bool runAsynchronously = _multiThreadingAllowed;
             
             // Kolla om User har skickat in explicit TraceEventType
-            if (!(eventType.HasValue && (eventType.HasValue && eventType.Value != TraceEventType.Error)))
+            if (!(eventType.HasValue && eventType.Value != TraceEventType.Error))
                 runAsynchronously = false;
 
             if (runAsynchronously)
